@@ -13,6 +13,8 @@ using MelonLoader;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
+[assembly: MelonInfo(typeof(RemoveSharksAndBirds.MelonEntry), "Remove Sharks & Birds", "1.0.0", "FensaTix")]
+
 namespace RemoveSharksAndBirds
 {
     public class MelonEntry : MelonMod
