@@ -20,7 +20,8 @@ internal static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            string key = line.Trim().ToUpperInvariant();
+            line = line.Trim();
+            string key = line.ToUpperInvariant();
             int vk = key == "F4" ? 0x73 : key == "F5" ? 0x74 : key == "F8" ? 0x77 : 0;
             if (vk != 0)
             {
@@ -29,7 +30,7 @@ internal static class Program
             else
             {
                 Transform parent = null;
-                foreach (string name in line.Trim().Split('/'))
+                foreach (string name in line.Split('/'))
                 {
                     GameObject go = new GameObject(name);
                     go.transform.parent = parent;
