@@ -17,6 +17,7 @@ internal static class Program
         Type type = Assembly.Load("RemoveSharksAndBirds").GetCustomAttribute<MelonInfoAttribute>().SystemType;
         MelonMod mod = (MelonMod)Activator.CreateInstance(type);
         mod.OnInitializeMelon();
+        Time.unscaledDeltaTime = 1f / 60f;
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -39,7 +40,6 @@ internal static class Program
             }
             for (int frame = 0; frame < 60; frame++)
             {
-                Time.unscaledDeltaTime = 1f / 60f;
                 mod.OnUpdate();
                 SetKeyState(vk, 0);
             }
